@@ -142,7 +142,7 @@ public class Level
 			PlayerController player = p.GetComponent<PlayerController>();
 			List<string> triggers = p.GetComponent<Animator>().triggers;
 			bool steps = p.transform.Find("AudioManager").GetComponent<AudioSource>().isPlaying;
-			lines.Add($"{p.name} {At(p)} health {player.Health:0.##} stamina {player.Stamina:0.##}{(player.IsActive ? " (in control)" : "")}; footsteps {(steps ? "playing" : "paused")}; triggers [{string.Join(" ", triggers)}]");
+			lines.Add($"{p.name} {At(p)} health {player.Health:0.##} stamina {player.Stamina:0.##}{(player.IsActive ? " (in control)" : "")}; facing {(p.transform.localScale.x < 0 ? "left" : "right")}; footsteps {(steps ? "playing" : "paused")}; triggers [{string.Join(" ", triggers)}]");
 			triggers.Clear();
 		}
 		lines.Add($"HUD health {healthBar.transform.localScale.x:0.###} stamina {staminaBar.transform.localScale.x:0.###}; camera {At(mainCamera)}");
