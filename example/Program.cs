@@ -14,7 +14,7 @@ while ((line = Console.ReadLine()) != null)
 		Console.WriteLine($"words: {string.Join(" ", Level.Words)}, then a number of frames (1 when left out)");
 		continue;
 	}
-	level.Run(frames, words.Where(w => !char.IsDigit(w[0])).ToArray());
+	level.Run(frames, words.Where(Level.Words.Contains).ToArray());
 	Console.WriteLine($"> {line}");
 	Console.WriteLine(level.View());
 }
