@@ -68,6 +68,7 @@ public class CharacterController2D : MonoBehaviour
 					
 						// Passes the vertical speed at touchdown, which is used for fall damage.
 						playerControler.OnLand(m_Rigidbody2D.velocity.y);
+						wasGrounded = true;
 					
 				}
 			}

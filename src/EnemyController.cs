@@ -47,8 +47,7 @@ public class EnemyController : MonoBehaviour
 
     void rangeEnemy()
     {
-        // This test is true for every state, so the archer always re-reads the player check.
-        if (state != State.HIT || state != State.ATTACK)
+        if (state != State.HIT)
         {
             state = checkForPlayer();
         }
@@ -56,14 +55,14 @@ public class EnemyController : MonoBehaviour
         {
             case State.WONDER: idle(); break;
             case State.RUN: movementAim(); break;
-            case State.ATTACK: shootBow(); break;
+            case State.ATTACK: movementAim(); break;
             case State.IDLE: idle(); break;
         }
     }
 
     /// <summary>
-    /// Fires once the bow has loaded for more than 2 seconds of running, then starts the count
-    /// again.
+    /// Fires once the bow has loaded for more than 2 seconds with the player in sight, then starts
+    /// the count again.
     /// </summary>
     void movementAim()
     {

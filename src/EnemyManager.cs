@@ -23,7 +23,7 @@ public class EnemyManager : MonoBehaviour {
             hitTimer += Time.deltaTime;
             yield return null;
         }
-        if (hitTimer > 1f) {
+        if (hitTimer >= 1f) {
             hitTimer = 0f;
             thisController.setStateisIdle();
             yield break;
@@ -33,6 +33,8 @@ public class EnemyManager : MonoBehaviour {
     public void getHit(Vector2 dir) {
         --health;
         thisController.setStateisHit(dir);
+        StopCoroutine("knockbackTimer");
+        hitTimer = 0f;
         // Started by name, so renaming knockbackTimer breaks this call without a compile error.
         StartCoroutine("knockbackTimer");
         // With the default health of three, the third hit destroys the enemy, which also stops its

@@ -127,9 +127,6 @@ public class PlayerController : MonoBehaviour
     {
 		GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 		dir.y += 0.5f;
-		// dir.x is increased by one for either side, so a leftward push of -1 becomes 0 and a
-		// rightward one becomes 2.
-		dir.x++;
 		GetComponent<Rigidbody2D>().AddForce(dir * 200);
 		GetComponent<Animator>().SetTrigger("damageTrigger");
 		Health -= dmg;

@@ -55,8 +55,12 @@ public class GameTests
 	}
 
 	[Fact]
-	public void LandingAt15OrMoreCostsThatMuchHealthASofterOneNothing()
+	public void LandingAt15OrMoreCostsThatMuchHealthOnceASofterOneNothing()
 	{
+		// A second ground piece overlaps the ground where the fall lands.
+		GameObject tile = new GameObject("ground tile") { layer = Level.GroundLayer };
+		tile.AddComponent<Collider2D>().size = new Vector2(4, 1);
+		tile.transform.position = new Vector3(12, -0.5f);
 		level.Run(1, "jump");
 		level.Run(60);
 		Assert.Equal(100, Player(P1).Health);
@@ -182,6 +186,14 @@ public class GameTests
 	}
 
 	[Fact]
+	public void ADaggerHitHoldsTheArcherASecondBeforeItLoadsItsBow()
+	{
+		level.Run(1, "left");
+		P1.transform.position = new Vector3(-20.8f, 0.5f);
+		Assert.InRange(RunUntil(() => Arrows().Length > 0, 200), 145, 155);
+	}
+
+	[Fact]
 	public void BoulderDropsOnceACharacterIsBelowAndReportsAStrikeWhileFalling()
 	{
 		StringWriter log = new StringWriter();
@@ -202,6 +214,7 @@ public class GameTests
 		level.Run(2);
 		Assert.Equal(90, Player(P1).Health);
 		Assert.True(Body(P1).velocity.y > 0);
+		Assert.True(Body(P1).velocity.x < 0);
 		Assert.Contains("damageTrigger", P1.GetComponent<Animator>().triggers);
 	}
 
@@ -268,11 +281,11 @@ public class GameTests
 	}
 
 	[Fact]
-	public void ArcherCloseUpShootsEveryFrame()
+	public void ArcherCloseUpShootsOnTheSame2SecondLoad()
 	{
 		level.Run(1);
 		P1.transform.position = new Vector3(-21, 0.5f);
-		level.Run(4);
-		Assert.Equal(70, Player(P1).Health);
+		Assert.InRange(RunUntil(() => Player(P1).Health < 100, 120), 95, 105);
+		Assert.Equal(90, Player(P1).Health);
 	}
 }

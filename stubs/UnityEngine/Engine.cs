@@ -105,7 +105,7 @@ namespace UnityEngine
 	public static class Scene
 	{
 		public static List<GameObject> objects = new List<GameObject>();
-		internal static List<(MonoBehaviour, IEnumerator)> coroutines = new List<(MonoBehaviour, IEnumerator)>();
+		internal static List<(MonoBehaviour, string, IEnumerator)> coroutines = new List<(MonoBehaviour, string, IEnumerator)>();
 		const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
 		static MonoBehaviour[] Behaviours() => Object.FindObjectsOfType<MonoBehaviour>();
@@ -162,7 +162,7 @@ namespace UnityEngine
 			}
 			foreach (var c in coroutines.ToArray())
 			{
-				if (!c.Item1 || !c.Item2.MoveNext())
+				if (!c.Item1 || !c.Item3.MoveNext())
 				{
 					coroutines.Remove(c);
 				}

@@ -137,8 +137,13 @@ namespace UnityEngine
 		{
 			if (Scene.Call(this, methodName) is System.Collections.IEnumerator routine && routine.MoveNext())
 			{
-				Scene.coroutines.Add((this, routine));
+				Scene.coroutines.Add((this, methodName, routine));
 			}
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			Scene.coroutines.RemoveAll(c => c.Item1 == this && c.Item2 == methodName);
 		}
 	}
 
