@@ -34,7 +34,7 @@ public class CharacterController2D : MonoBehaviour
 
 	private bool m_wasCrouching = false;
 
-	private PlayerController playerControler;
+	private PlayerController playerController;
 	private PlayerClimb playerClimb;
 
 	private void Awake()
@@ -45,7 +45,7 @@ public class CharacterController2D : MonoBehaviour
 		if (OnLandEvent == null) { OnLandEvent = new FloatEvent(); }
 		if (OnCrouchEvent == null) { OnCrouchEvent = new BoolEvent(); }
 
-		playerControler = GetComponent<PlayerController>();
+		playerController = GetComponent<PlayerController>();
 		playerClimb = GetComponent<PlayerClimb>();
 	}
 
@@ -65,11 +65,9 @@ public class CharacterController2D : MonoBehaviour
 				Grounded = true;
 				if (!wasGrounded)
 				{
-					
-						// Passes the vertical speed at touchdown, which is used for fall damage.
-						playerControler.OnLand(m_Rigidbody2D.velocity.y);
-						wasGrounded = true;
-					
+					// Passes the vertical speed at touchdown, which is used for fall damage.
+					playerController.OnLand(m_Rigidbody2D.velocity.y);
+					wasGrounded = true;
 				}
 			}
 		}
@@ -154,22 +152,20 @@ public class CharacterController2D : MonoBehaviour
 		// held, and -3 while Down is held, with Down winning when both are held.
 		if (playerClimb.getIsOnLadder())
 		{
-			Vector2 pos = m_Rigidbody2D.velocity;
-			pos.y = 0;
+			Vector2 velocity = m_Rigidbody2D.velocity;
+			velocity.y = 0;
 
 
 			if (playerClimb.isClimbing())
 			{
-	
-				pos.y = 3f;
+				velocity.y = 3f;
 			}
 			if (playerClimb.isClimbingDown())
 			{
-	
-				pos.y = -3f;
+				velocity.y = -3f;
 			}
 
-			m_Rigidbody2D.velocity = pos;
+			m_Rigidbody2D.velocity = velocity;
 			Debug.Log("Climb");
 		}
 	}
