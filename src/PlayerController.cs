@@ -19,15 +19,15 @@ public class PlayerController : MonoBehaviour
 	public ParticleSystem Dust;
 
 	//UI
-	GameObject health;
-	GameObject stamina;
+	GameObject healthBar;
+	GameObject staminaBar;
 
 	// Start is called before the first frame update
 	void Start()
 	{
 		controller = GetComponent<CharacterController2D>();
-		health = GameObject.Find("HealthPivot");
-		stamina = GameObject.Find("StaminaPivot");
+		healthBar = GameObject.Find("HealthPivot");
+		staminaBar = GameObject.Find("StaminaPivot");
 	}
 
 	// Update is called once per frame
@@ -51,14 +51,14 @@ public class PlayerController : MonoBehaviour
 
 	void Move()
     {
-		float horizotalMove = Input.GetAxisRaw("Horizontal") * MoveSpeed;
+		float horizontalMove = Input.GetAxisRaw("Horizontal") * MoveSpeed;
 		// Jump drain in OnJump is applied only if something calls it; this path doesn't.
 		bool jump = Input.GetButtonDown("Jump");
-		controller.Move(horizotalMove, false, jump);
+		controller.Move(horizontalMove, false, jump);
 
 		// Footstep audio is only unpaused, never started here, so it assumes a clip is already
 		// playing.
-		if(horizotalMove != 0 && controller.Grounded)
+		if(horizontalMove != 0 && controller.Grounded)
 		{
 			transform.Find("AudioManager").GetComponent<AudioSource>().UnPause();
 		}
@@ -68,7 +68,7 @@ public class PlayerController : MonoBehaviour
 		}
 
 		//Play Dust
-		if(horizotalMove != 0)
+		if(horizontalMove != 0)
 		{
 			// Drain is applied per frame, so it depends on the frame rate; at 0.01 it takes 10000
 			// frames of walking to empty.
@@ -112,14 +112,14 @@ public class PlayerController : MonoBehaviour
 
 	void UpdateStats()
     {
-		Vector3 healthScale = health.transform.localScale;
-		Vector3 staminaScale = stamina.transform.localScale;
+		Vector3 healthScale = healthBar.transform.localScale;
+		Vector3 staminaScale = staminaBar.transform.localScale;
 
 		// Bar width is the value divided by 100, so 50 health shows a half bar.
 		healthScale.x = Health / 100f;
 		staminaScale.x = Stamina / 100f;
-		health.transform.localScale = healthScale;
-		stamina.transform.localScale = staminaScale;
+		healthBar.transform.localScale = healthScale;
+		staminaBar.transform.localScale = staminaScale;
 	}
 
 
@@ -137,8 +137,8 @@ public class PlayerController : MonoBehaviour
 		if(collision.gameObject.tag == "Enemy")
         {
 			// The push points away from the enemy.
-			Vector2 pos = collision.transform.position.x < transform.position.x ? Vector2.right : Vector2.left ;
-			takeDamage(10, pos);
+			Vector2 dir = collision.transform.position.x < transform.position.x ? Vector2.right : Vector2.left ;
+			takeDamage(10, dir);
 		}
 	}
 
